@@ -39,6 +39,7 @@ namespace Rentetor.MetalSlug.Fx
 			flip = false;
 			sortingOrder = 0;
 			sortingLayer = "Default";
+			material = null;
 			gameobjectLayer = 0;
 			endLerpPosition = Vector3.zero;
 			lerpFrames = 0;
@@ -247,10 +248,11 @@ namespace Rentetor.MetalSlug.Fx
 			var prevName = instance.name;
 			instance.name += " " + fx.instanceName;
 
-			// With no override frames, the animation is read from the table, which is not loaded
-			// by this path.
+			// With no override frames, the animation is read from the table, loaded on first use
+			// as in PlayAnim.
 			if (overrideAnim == null)
 			{
+				if (_table == null) yield return LoadTable();
 				var anim = _table.GetAnim(fx.animName)?.GetOrientedAnim(string.Empty, true);
 				yield return instance.PlayAndLerpRoutine(anim, fx);
 			}

@@ -1,0 +1,4 @@
+namespace Rentetor.MetalSlug.Characters
+{
+	public class CharacterSheet : RentetorScriptableObject {}
+}

@@ -1,0 +1,10 @@
+namespace Rentetor.MetalSlug.Pathfinding
+{
+	public enum EDirection
+	{
+		N,
+		E,
+		S,
+		W
+	}
+}
