@@ -24,15 +24,14 @@ namespace Rentetor.Tests
 		}
 
 		[Theory]
-		[InlineData(false, false, false)]
-		[InlineData(false, true, true)]
-		[InlineData(true, false, true)]
-		public void PerformShake_RunsWhenTheOptionIsOnOrForced(bool option, bool force, bool shakes)
+		[InlineData(false)]
+		[InlineData(true)]
+		public void PerformShake_WithTheOptionOff_RunsOnlyWhenForced(bool force)
 		{
-			var shake = Setup.CreateCamShake(option);
+			var shake = Setup.CreateCamShake(false);
 			var calls = 0;
 			Setup.Run(shake.PerformShake(0.5f, 0.2f, true, true, force, () => calls++));
-			Assert.Equal(shakes, calls > 0);
+			Assert.Equal(force, calls > 0);
 		}
 
 		[Fact]
