@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using Rentetor.Example;
 using Rentetor.MetalSlug.Characters;
 using Rentetor.MetalSlug.Fx;
@@ -36,11 +38,17 @@ namespace Rentetor.Tests
 			var next = Setup.Fx("spark").Get();
 			Assert.Same(config, next);
 			Assert.Null(next.material);
-			Frames(FxPlayer.Play(next), i =>
+			// The sprite-list and lerp plays also fall back after a play with its own material.
+			foreach (var play in new Func<FxConfig, IEnumerator>[] { FxPlayer.Play, fx => FxPlayer.Play(fx, Setup.Sprites("custom", 3)), fx => FxPlayer.PlayAndLerp(fx), fx => FxPlayer.PlayAndLerp(fx, Setup.Sprites("custom", 3)) })
 			{
-				Assert.Same(fallback, Renderer(i).material);
-				return "";
-			});
+				Frames(play(next), i =>
+				{
+					Assert.Same(fallback, Renderer(i).material);
+					return "";
+				});
+				Setup.Run(FxPlayer.Play(Setup.Fx("boom").Get(Vector3.zero, material: new Material())));
+				next = Setup.Fx("spark").Get();
+			}
 		}
 
 		[Fact]
@@ -87,6 +95,11 @@ namespace Rentetor.Tests
 			Assert.Null(FxPlayer.GetAnimation(Setup.Fx("none")));
 			FxPlayer.ReleaseTable();
 			Assert.Throws<System.NullReferenceException>(() => FxPlayer.GetAnimation(Setup.Fx("boom")));
+			// A play that started earlier but asks for the table after the load began still plays.
+			Setup.CreateFxPlayer();
+			var later = CoroutineHelper.StartCoroutine(FxPlayer.PlayAfter(Setup.Fx("spark").Get(), 1));
+			Setup.Run(FxPlayer.Play(Setup.Fx("boom").Get()));
+			Assert.True(later.IsDone);
 		}
 
 		[Fact]

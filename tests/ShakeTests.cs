@@ -58,7 +58,8 @@ namespace Rentetor.Tests
 			panel.localPosition = new Vector3(100, 50, 0);
 			var clip = ScriptableObject.CreateInstance<CameraShakeClip>();
 			(clip.CamShakeActive, clip.RectShakeActive, clip.CamShakeIntencity, clip.RectShakeIntencity) = (true, true, 0.5f, 8f);
-			clip.RectTransformsObjects.Add(new RectTransformObject { RectTransform = new ExposedReference<RectTransform> { defaultValue = panel } });
+			// The same panel listed twice still shakes and comes back to rest.
+			for (var i = 0; i < 2; i++) clip.RectTransformsObjects.Add(new RectTransformObject { RectTransform = new ExposedReference<RectTransform> { defaultValue = panel } });
 			var playable = clip.CreatePlayable(default, null);
 			playable.SetDuration(0.3);
 			((ScriptPlayable<CameraShakeBehaviour>)playable).GetBehaviour().ProcessFrame(playable, default, shake);

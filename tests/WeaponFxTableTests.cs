@@ -91,6 +91,9 @@ namespace Rentetor.Tests
 			using var config = Config(_weapon, EDirection.S, second);
 			Assert.Equal(second.UniqueId, config.spritesRef.Single().AssetGUID);
 			Assert.False(config.flipX);
+			// No attacker, or one without an entry, gives no sprites.
+			using var none = Config(_weapon, EDirection.S);
+			Assert.Empty(none.spritesRef);
 		}
 
 		[Fact]

@@ -64,6 +64,7 @@ namespace Rentetor.MetalSlug.Fx
 			_renderer.flipX = config.flip;
 			_renderer.sortingLayerName = config.sortingLayer;
 			_renderer.sortingOrder = config.sortingOrder;
+			_renderer.material = config.material.IsNotNull() ? config.material : _defaultMaterial;
 			transform.position = config.worldPos;
 
 			gameObject.layer = config.gameobjectLayer;
@@ -79,6 +80,7 @@ namespace Rentetor.MetalSlug.Fx
 			_renderer.flipX = config.flip;
 			_renderer.sortingLayerName = config.sortingLayer;
 			_renderer.sortingOrder = config.sortingOrder;
+			_renderer.material = config.material.IsNotNull() ? config.material : _defaultMaterial;
 			transform.position = config.worldPos;
 			gameObject.layer = config.gameobjectLayer;
 			
@@ -109,6 +111,7 @@ namespace Rentetor.MetalSlug.Fx
 			_renderer.flipX = config.flip;
 			_renderer.sortingLayerName = config.sortingLayer;
 			_renderer.sortingOrder = config.sortingOrder;
+			_renderer.material = config.material.IsNotNull() ? config.material : _defaultMaterial;
 			transform.position = config.worldPos;
 			gameObject.layer = config.gameobjectLayer;
 			

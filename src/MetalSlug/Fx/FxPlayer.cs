@@ -140,7 +140,7 @@ namespace Rentetor.MetalSlug.Fx
 
         /// <summary>
         /// Releases any loaded table first, then loads the "fx" table; a call made while a load is
-        /// in progress only waits for that load.
+        /// in progress waits for that load and takes its result.
         /// </summary>
         public static IEnumerator LoadTable()
         {
@@ -149,14 +149,14 @@ namespace Rentetor.MetalSlug.Fx
 	        if (_isLoadingTable)
 	        {
 		        yield return _tableLoadOperation;
+		        // This caller may resume before the one that started the load, so it sets the table too.
+		        _table = _tableLoadOperation.Result;
 		        yield break;
 	        }
 	        
 	        _tableLoadOperation = CharacterAnimationsTable.LoadAsync("fx");
 	        _isLoadingTable = true;
 	        yield return _tableLoadOperation;
-	        // The flag is cleared before the result is read, so a second caller waiting above
-	        // returns without setting the table.
 	        _isLoadingTable = false;
 	        
 	        _table = _tableLoadOperation.Result;

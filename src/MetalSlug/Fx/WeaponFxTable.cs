@@ -89,6 +89,11 @@ namespace Rentetor.MetalSlug.Fx
     /// </summary>
     private bool TryGetValue(WeaponSheet weapon, out WeaponFxSheet fxSheet)
     {
+      if (weapon == null)
+      {
+        fxSheet = null;
+        return false;
+      }
       WeaponHandle handle = new();
       handle.SetId(weapon.UniqueId);
       return _weaponSheetFxs.TryGetValue(handle, out fxSheet);
@@ -407,9 +412,10 @@ namespace Rentetor.MetalSlug.Fx
       {
         if (anims.perAttacker)
         {
-          // Expects a matching per-attacker entry; a null result fails on the next line.
+          // No matching per-attacker entry leaves the list empty.
           var sheet = anims.SafeGetSprites(attacker);
-          sprites.AddRange(sheet.frontRef);
+          if (sheet != null)
+            sprites.AddRange(sheet.frontRef);
         }
         else
           sprites.AddRange(anims.frontRef);
@@ -419,7 +425,8 @@ namespace Rentetor.MetalSlug.Fx
         if (anims.perAttacker)
         {
           var sheet = anims.SafeGetSprites(attacker);
-          sprites.AddRange(sheet.backRef);
+          if (sheet != null)
+            sprites.AddRange(sheet.backRef);
         }
         else
           sprites.AddRange(anims.backRef);

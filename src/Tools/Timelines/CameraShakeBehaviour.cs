@@ -28,9 +28,8 @@ namespace Rentetor.Tools.Timelines
             _intencityCamShake = camShakeIntencity;
             _intencityRectShake = rectShakeIntencity;
 
-            // Dictionary.Add throws if the list holds the same RectTransform twice or if SetData
-            // runs twice on this behaviour.
-            _rootRectTranform.ForEach(i => _rectTransformsLocalPosition.Add(i, i.localPosition));
+            // A panel listed twice, or a second SetData, keeps the position it had first.
+            _rootRectTranform.ForEach(i => _rectTransformsLocalPosition.TryAdd(i, i.localPosition));
         }
 
         /// <summary>
