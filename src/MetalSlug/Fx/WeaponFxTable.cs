@@ -137,9 +137,9 @@ namespace Rentetor.MetalSlug.Fx
       /// </summary>
       internal ProjectileAnimsPerAttacker SafeGetSprites(CharacterSheet attacker)
       {
-        foreach (ProjectileAnimsPerAttacker animsPerAttacker in animsPerAttacker)
-          if (animsPerAttacker.sheet == attacker)
-            return animsPerAttacker;
+        foreach (ProjectileAnimsPerAttacker entry in animsPerAttacker)
+          if (entry.sheet == attacker)
+            return entry;
         return null;
       }
     }
@@ -388,9 +388,9 @@ namespace Rentetor.MetalSlug.Fx
     /// </summary>
     private void FillImpactFxs(List<FxHandle> fxs, ProjectileImpactFx config, EDirection direction)
     {
-      List<FxHandle> frontFxs = IsFront(direction) ? config.front : config.back;
-      if (!frontFxs.IsNullOrEmpty())
-        fxs.AddRange(frontFxs);
+      List<FxHandle> orientedFxs = IsFront(direction) ? config.front : config.back;
+      if (!orientedFxs.IsNullOrEmpty())
+        fxs.AddRange(orientedFxs);
     }
     private void FillGroundImpact(PoolableProjectileConfig config, GroundImpact groundImpact)
     {
@@ -413,9 +413,9 @@ namespace Rentetor.MetalSlug.Fx
         if (anims.perAttacker)
         {
           // No matching per-attacker entry leaves the list empty.
-          var sheet = anims.SafeGetSprites(attacker);
-          if (sheet != null)
-            sprites.AddRange(sheet.frontRef);
+          var attackerAnims = anims.SafeGetSprites(attacker);
+          if (attackerAnims != null)
+            sprites.AddRange(attackerAnims.frontRef);
         }
         else
           sprites.AddRange(anims.frontRef);
@@ -424,9 +424,9 @@ namespace Rentetor.MetalSlug.Fx
       {
         if (anims.perAttacker)
         {
-          var sheet = anims.SafeGetSprites(attacker);
-          if (sheet != null)
-            sprites.AddRange(sheet.backRef);
+          var attackerAnims = anims.SafeGetSprites(attacker);
+          if (attackerAnims != null)
+            sprites.AddRange(attackerAnims.backRef);
         }
         else
           sprites.AddRange(anims.backRef);
