@@ -25,7 +25,7 @@ namespace Rentetor.Tools.Timelines
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
         {
             var scriptPlayable = ScriptPlayable<CameraShakeBehaviour>.Create(graph);
-            var playable = scriptPlayable.GetBehaviour();
+            var behaviour = scriptPlayable.GetBehaviour();
 
             System.Collections.Generic.List<RectTransform> rectList = new();
 
@@ -35,7 +35,7 @@ namespace Rentetor.Tools.Timelines
 
             // Passes a fresh list for each created playable, so the clip settings are copied anew
             // each time.
-            playable.SetData(rectList, CamShakeActive, RectShakeActive, CamShakeIntencity, RectShakeIntencity);
+            behaviour.SetData(rectList, CamShakeActive, RectShakeActive, CamShakeIntencity, RectShakeIntencity);
 
             return scriptPlayable;
         }
